@@ -8,7 +8,6 @@ using RudiGrobler.Calendar.Common;
 using RudiGrobler.Calendar.Util;
 using RudiGrobler.Controls;
 using Caliburn.Micro;
-using MySchedular.Model;
 using MySchedular.Common;
 using Service;
 using MySchedular.Util;
@@ -23,11 +22,11 @@ using Ionic.Zip;
 using System.Security.AccessControl;
 using global::Common;
 using System.Diagnostics;
-using Common.Err;
 using System.ComponentModel;
 using System.Threading;
 using System.Windows.Threading;
 using MessageBox = System.Windows.MessageBox;
+using AppContext = MySchedular.Common.AppContext;
 
 namespace MySchedular
 {

@@ -13,6 +13,7 @@ using Dto;
 using Common;
 using Service;
 using MySchedular.Common;
+using AppContext = MySchedular.Common.AppContext;
 
 namespace MySchedular
 {

@@ -270,7 +270,7 @@ namespace MySchedular
             AppMainService mainService = new AppMainService();           
             // Reads the stored configuration and overwrites only the fields below, so any other
             // fields already in it are written back unchanged.
-            AppCfgDto defaultCfgDto = mainService.getCfg();
+            AppCfgDto defaultCfgDto = mainService.getAppCfg();
 
             defaultCfgDto.ApptBilledColor = this.strToMyColor(_apptBilledColor);
             defaultCfgDto.ApptCanceledColor = this.strToMyColor(_apptCanceledColor);
@@ -321,7 +321,7 @@ namespace MySchedular
         public void LoadCfg()
         {
             AppMainService mainService = new AppMainService();
-            AppCfgDto defaultCfgDto = mainService.getCfg();
+            AppCfgDto defaultCfgDto = mainService.getAppCfg();
 
             this.ApptBilledColor = this.myColorToStr(defaultCfgDto.ApptBilledColor);
             this.ApptCanceledColor = myColorToStr(defaultCfgDto.ApptCanceledColor);

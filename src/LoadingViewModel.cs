@@ -17,7 +17,6 @@ using Xceed.Wpf.Toolkit;
 using Application = System.Windows.Application;
 using AppContext = MySchedular.Common.AppContext;
 using Binding = System.Windows.Data.Binding;
-using Cursors = Common.Util.Cursors;
 
 namespace MySchedular
 {
@@ -119,7 +118,7 @@ namespace MySchedular
 		{
 			WaitCursor.Show();
             dynamic settings = new ExpandoObject();
-            settings.WindowStartupLocation = Xceed.Wpf.Toolkit.WindowStartupLocation.CenterScreen;
+            settings.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
 
             var view = new AppViewModel();
             view.Deactivated += AppViewDeactivated;

@@ -71,7 +71,7 @@ namespace MySchedular
         public void SaveData()
         {
             var service = new AppMainService();
-            var dto = service.getCfg();
+            var dto = service.getAppCfg();
             dto.LicenseKey = _licenseKey;
             dto.Titles = _resourceTitle;
             service.updateAppCfg(dto);
@@ -89,7 +89,7 @@ namespace MySchedular
         public void LoadData()
         {
             var service = new AppMainService();
-            var dto = service.getCfg();
+            var dto = service.getAppCfg();
             LicenseKey = dto.LicenseKey;
             ResourceTitle = dto.Titles;
             IsChangingLicense = false;

@@ -11,6 +11,7 @@ using Dto;
 using Common.Util;
 using Common;
 using MySchedular.Common;
+using AppContext = MySchedular.Common.AppContext;
 
 namespace MySchedular
 {

@@ -1,9 +1,6 @@
 using Common;
 using Dto;
 using Microsoft.Win32;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.Rendering;
-using PdfSharp.Pdf;
 using RudiGrobler.Controls;
 using Service;
 using System.ComponentModel.Composition.Hosting;

@@ -4,11 +4,11 @@ using System.Linq;
 using Common;
 using Dto;
 using System.IO;
-using MigraDoc.Rendering;
-using PdfSharp.Pdf;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
+using PdfSharpCore.Pdf;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
 using Service;
 
 namespace MySchedular.Report
@@ -33,11 +33,10 @@ namespace MySchedular.Report
         /// </summary>
         public string ToPdf()
         {
-            MigraDoc.DocumentObjectModel.Document document = CreateDocument();
+            MigraDocCore.DocumentObjectModel.Document document = CreateDocument();
             bool unicode = false;
-            PdfFontEmbedding embedding = PdfFontEmbedding.Default;
 
-            PdfDocumentRenderer pdfRenderer = new PdfDocumentRenderer(unicode, embedding);
+            PdfDocumentRenderer pdfRenderer = new PdfDocumentRenderer(unicode);
             pdfRenderer.Document = document;
             pdfRenderer.RenderDocument();
             String fileName = Path.Combine(Path.GetTempPath(), "DailyDetail_"
@@ -48,14 +47,14 @@ namespace MySchedular.Report
         }
 
 
-        private MigraDoc.DocumentObjectModel.Document CreateDocument()
+        private MigraDocCore.DocumentObjectModel.Document CreateDocument()
         {
             // Create a new MigraDoc document
-            MigraDoc.DocumentObjectModel.Document document = new MigraDoc.DocumentObjectModel.Document();
+            MigraDocCore.DocumentObjectModel.Document document = new MigraDocCore.DocumentObjectModel.Document();
 
             // Each MigraDoc document needs at least one section.
             
-            document.DefaultPageSetup.Orientation = MigraDoc.DocumentObjectModel.Orientation.Landscape;
+            document.DefaultPageSetup.Orientation = MigraDocCore.DocumentObjectModel.Orientation.Landscape;
 
             Section section = document.AddSection();
 
@@ -119,9 +118,9 @@ namespace MySchedular.Report
             foreach (ApptDto appt in Appts)
             {
                 preSale += appt.Fee;
-                // preSale sums every fee, while sale skips CANCELLED and WORKING. For fees 50 (any
+                // preSale sums every fee, while sale skips Cancelled and WORKING. For fees 50 (any
                 // other status), 30 (cancelled) and 20 (working), preSale is 100 and sale is 50.
-                if (!appt.Status.Equals(ApptStatus.CANCELLED) && !appt.Status.Equals(ApptStatus.WORKING))
+                if (!appt.Status.Equals(ApptStatus.Cancelled) && !appt.Status.Equals(ApptStatus.WORKING))
                 {
                     sale += appt.Fee;
                 }

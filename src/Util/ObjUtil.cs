@@ -3,12 +3,12 @@ using System.Collections.Generic;
 
 namespace MySchedular.Util
 {
-    public class ObjUtil
+    public static class ObjUtil
     {
         /// <summary>
         /// Colour follows the configured status mapping; the description also serves as tooltip.
         /// </summary>
-        public static RudiGrobler.Calendar.Common.Appointment DtoToAppt(Dto.ApptDto dto)
+        public static RudiGrobler.Calendar.Common.Appointment DtoToAppt(this Dto.ApptDto dto)
         {
             // ColumnId uses the primary resource id, matching the resource column's Id.
             return new RudiGrobler.Calendar.Common.Appointment
@@ -23,7 +23,7 @@ namespace MySchedular.Util
             };
         }
 
-        public static RudiGrobler.Calendar.Common.Column ResoruceToColumn(Dto.ResourceInfoDto dto, DateTime dt)
+        public static RudiGrobler.Calendar.Common.Column ResoruceToColumn(this Dto.ResourceInfoDto dto, DateTime dt)
         {
             var res = new RudiGrobler.Calendar.Common.Column();
             res.Id = dto.Id;
