@@ -25,6 +25,8 @@ namespace Service
             builder.Database = AppContext.Instance.DBFilePath;
             builder.Charset = "UTF8";
             builder.UserID = "SYSDBA";
+            // Each call attaches and detaches, so the file is free while the backup zips it.
+            builder.Pooling = false;
             // fbclient.dll on Windows, libfbclient.so.2 on Linux.
             builder.ClientLibrary = ConfigurationManager.AppSettings["FbClientLibrary"];
             return builder.ToString();

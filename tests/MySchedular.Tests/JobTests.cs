@@ -299,6 +299,12 @@ namespace MySchedular.Tests
         }
 
         [Fact]
+        public void About_ListsTheEditions()
+        {
+            Assert.Equal(new[] { "MySchedular TRIAL", "MySchedular Lite", "MySchedular Full" }, AppContext.Instance.Products);
+        }
+
+        [Fact]
         public void Report_WritesThePdfOfTheDay()
         {
             DataFolder.UseSeeded();
