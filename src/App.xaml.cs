@@ -7,5 +7,12 @@ namespace MySchedular
     /// </summary>
     public partial class App : Application
     {
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            // A keyed resource is built only when looked up; building it here lets the
+            // bootstrapper handle the Startup event that base.OnStartup raises.
+            FindResource("bootstrapper");
+            base.OnStartup(e);
+        }
     }
 }

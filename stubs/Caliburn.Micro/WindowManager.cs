@@ -48,10 +48,7 @@ namespace Caliburn.Micro
         Window CreateWindow(object rootModel, bool isDialog, IDictionary<string, object> settings)
         {
             if (rootModel == null) throw new ArgumentNullException("rootModel");
-            object view = Activator.CreateInstance(LocateViewType(rootModel));
-            var element = view as FrameworkElement;
-            if (element != null) element.DataContext = rootModel;
-
+            object view = CreateView(rootModel);
             Window window = EnsureWindow(rootModel, view, isDialog);
             if (settings != null)
                 foreach (var setting in settings) ApplySetting(window, setting.Key, setting.Value);
@@ -65,6 +62,19 @@ namespace Caliburn.Micro
                 screen.ActivateByManager();
             }
             return window;
+        }
+
+        /// <summary>Creates the view of <paramref name="model"/>, sets its DataContext and binds its named elements.</summary>
+        internal static object CreateView(object model)
+        {
+            object view = Activator.CreateInstance(LocateViewType(model));
+            var element = view as FrameworkElement;
+            if (element != null)
+            {
+                element.DataContext = model;
+                ViewModelBinder.Bind(model, element);
+            }
+            return view;
         }
 
         static Type LocateViewType(object model)
