@@ -4,17 +4,9 @@ using System;
 
 namespace Caliburn.Micro
 {
-    public class ActivationEventArgs : EventArgs
-    {
-        /// <summary>True when the screen was initialised during this activation.</summary>
-        public bool WasInitialized { get; set; }
-    }
+    public class ActivationEventArgs : EventArgs { }
 
-    public class DeactivationEventArgs : EventArgs
-    {
-        /// <summary>True when the screen was deactivated because its view closed.</summary>
-        public bool WasClosed { get; set; }
-    }
+    public class DeactivationEventArgs : EventArgs { }
 
     /// <summary>A view model with a display name, a life cycle and an optional attached view.</summary>
     public class Screen : PropertyChangedBase
@@ -60,15 +52,14 @@ namespace Caliburn.Micro
 
         internal void ActivateByManager()
         {
-            bool initializing = !isInitialized;
-            if (initializing)
+            if (!isInitialized)
             {
                 isInitialized = true;
                 OnInitialize();
             }
             OnActivate();
             var handler = Activated;
-            if (handler != null) handler(this, new ActivationEventArgs { WasInitialized = initializing });
+            if (handler != null) handler(this, new ActivationEventArgs());
         }
 
         /// <summary>Called when the window opened with <paramref name="close"/> has closed.</summary>
@@ -76,7 +67,7 @@ namespace Caliburn.Micro
         {
             if (closeView == close) closeView = null;
             var handler = Deactivated;
-            if (handler != null) handler(this, new DeactivationEventArgs { WasClosed = true });
+            if (handler != null) handler(this, new DeactivationEventArgs());
         }
     }
 }

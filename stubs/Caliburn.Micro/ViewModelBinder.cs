@@ -25,7 +25,7 @@ namespace Caliburn.Micro
         {
             var names = NameScope.GetNameScope(view) as IEnumerable<KeyValuePair<string, object>>;
             if (names == null) return;
-            foreach (var named in names.ToList())
+            foreach (var named in names)
             {
                 var element = named.Value as FrameworkElement;
                 if (element != null) BindElement(viewModel, named.Key, element);
