@@ -267,6 +267,9 @@ namespace MySchedular
                 zip.Comment = "This zip was created at " + System.DateTime.Now.ToString("G");          
                 zip.SaveProgress += new EventHandler<SaveProgressEventArgs>(delegate(object oz, SaveProgressEventArgs zipArgs)
                     {
+                        // Closing the progress window cancels the save, and the worker reports it
+                        // as cancelled.
+                        zipArgs.Cancel = args.Cancel = bw.CancellationPending;
                         if (oz != null)
                         {
                             switch (zipArgs.EventType)
@@ -300,6 +303,8 @@ namespace MySchedular
                 // Adds the whole common data directory to the archive before saving.
                 zip.AddDirectory(src);
                 zip.Save(dataFile);
+                // Disposed here, once the save has ended, and not while the worker still writes it.
+                zip.Dispose();
             });
 
             bw.ProgressChanged += new ProgressChangedEventHandler(
@@ -346,19 +351,14 @@ namespace MySchedular
                 }
                 
             });
-            using (ZipFile zip = new ZipFile())
-            {               
-                // submit the work to the BW
-                bw.RunWorkerAsync(zip);
-                // ShowDialog blocks this thread until the window closes, whether the completed
-                // handler or the user closes it. The worker keeps running meanwhile.
-                progressWindow.ShowDialog();
-                if (!progressWindow.IsVisible)
-                {                    
-                    bw.CancelAsync();
-                    zip.Dispose();
-                    
-                }
+            // submit the work to the BW
+            bw.RunWorkerAsync(new ZipFile());
+            // ShowDialog blocks this thread until the window closes, whether the completed
+            // handler or the user closes it. The worker keeps running meanwhile.
+            progressWindow.ShowDialog();
+            if (!progressWindow.IsVisible)
+            {                    
+                bw.CancelAsync();
             }
         }
 

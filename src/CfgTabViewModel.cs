@@ -361,10 +361,9 @@ namespace MySchedular
             this.SelectedTimeScale = defaultCfgDto.TimeScale;
 
              BindableCollection<TimeItem> hours = new BindableCollection<TimeItem>();
-             // Slots run from 30 to 1410 minutes in 30-minute steps, giving 47 items, so midnight
-             // (0) is not offered. A stored start or end value outside these slots selects
-             // nothing.
-             for (int m = 30; m < (24 * 60); m = m + 30)
+             // Slots run from midnight (0) to 1410 minutes in 30-minute steps, giving 48 items. A
+             // stored start or end value outside these slots selects nothing.
+             for (int m = 0; m < (24 * 60); m = m + 30)
              {
                  hours.Add(new TimeItem{ Minutes = m, Display = DateUtil.MinuteToStr(m)});
              }

@@ -168,10 +168,12 @@ namespace MySchedular
 		protected override void OnActivate()
 		{
 			finished += OnLoadingFinished;
-            // Keeps Continue hidden until load has finished.
+            // Keeps Continue hidden until load has finished. A failed load shows its error and
+            // keeps Continue hidden.
             IsLoading = true;
             Task.Factory.StartNew(() => {
-               load();
+               try { load(); }
+               catch (Exception e) { LoadingMsg = e.Message; }
             });
 		}
 

@@ -70,11 +70,11 @@ namespace MySchedular
             if (_editingClient)
             {
                 _client.IsActive = true;
-                _client.PatientNo = s.nextPatientNo();
                 cs.UpdatePatient(_client);
             }
             else
             {
+                _client.PatientNo = s.nextPatientNo();
                 cs.AddNewPaitent(_client);
             }
             Saved = true;

@@ -115,6 +115,7 @@ namespace MySchedular.Report
             int i = 1;
             // Appts must be set. An empty list gives only the header row, and both totals come out
             // as 0.
+            preSale = sale = 0;
             foreach (ApptDto appt in Appts)
             {
                 preSale += appt.Fee;

@@ -28,10 +28,10 @@ namespace MySchedular.Tests
         private class StartedLoading : LoadingViewModel
         {
             // The window manager's windows cannot load under Mono; the loading steps do not use it.
-            public StartedLoading() : base(null)
+            public StartedLoading(string waitFor = "ExpireInfo") : base(null)
             {
                 var verified = new ManualResetEventSlim();
-                PropertyChanged += (s, e) => { if (e.PropertyName == "ExpireInfo") verified.Set(); };
+                PropertyChanged += (s, e) => { if (e.PropertyName == waitFor) verified.Set(); };
                 OnActivate();
                 Assert.True(verified.Wait(TimeSpan.FromSeconds(60)));
             }
@@ -57,7 +57,7 @@ namespace MySchedular.Tests
         }
 
         [Fact]
-        public void Start_FirstRunGivesThirtyDayTrial_ExpiredTrialHidesContinue()
+        public void Start_FirstRunGivesThirtyDayTrial_ExpiredTrialHidesContinue_AFailedLoadShowsItsError()
         {
             Registry.CurrentUser.DeleteSubKeyTree(@"Software\" + AppContext.Instance.ProductName, false);
             // Seeded beforehand: under the test host, the start's own "pre" folder beside the exe is
@@ -77,6 +77,13 @@ namespace MySchedular.Tests
 
             Assert.Contains("already expired", later.ExpireInfo);
             Assert.Equal("Hidden", later.ContinueBtnVisible);
+
+            // The data folder cannot be made under a file.
+            AppContext.Instance.CommonAppRoot = Path.Combine(AppContext.Instance.DBFilePath, "root");
+            var failed = new StartedLoading("LoadingMsg");
+
+            Assert.NotEmpty(failed.LoadingMsg);
+            Assert.Equal("Hidden", failed.ContinueBtnVisible);
         }
 
         [Fact]
@@ -178,7 +185,7 @@ namespace MySchedular.Tests
         }
 
         [Fact]
-        public void Patient_CreatedFromTheEditorIsListed_AndAnEditIsStoredWithAPatientNumber()
+        public void Patient_CreatedFromTheEditorIsListedWithAPatientNumber_AndAnEditKeepsIt()
         {
             DataFolder.UseSeeded();
             var clients = new ClientService();
@@ -190,6 +197,7 @@ namespace MySchedular.Tests
             var listed = clients.GetAllPatients().Single();
             Assert.Equal(new object[] { create.Patient.Id, "Eve Ng", Gender.Female, "Oslo" }, new object[] { listed.Id, listed.FullName, listed.Gender, listed.City });
             Assert.True(create.Saved);
+            Assert.True(listed.PatientNo > 0);
 
             var edit = new PatientEditViewModel { Patient = clients.FindPatientById(listed.Id), EditingClient = true };
             edit.Patient.HomePhone = "555-0101";
@@ -197,7 +205,7 @@ namespace MySchedular.Tests
 
             var stored = clients.FindPatientById(listed.Id);
             Assert.Equal("555-0101", stored.HomePhone);
-            Assert.True(stored.PatientNo > 0);
+            Assert.Equal(listed.PatientNo, stored.PatientNo);
             Assert.True(stored.IsActive);
         }
 

@@ -89,6 +89,8 @@ namespace MySchedular.Tests
             };
 
             report.ToPdf();
+            // A second run counts the day again from nothing.
+            report.ToPdf();
 
             // The totals are printed into the compressed PDF from these fields.
             Func<string, object> total = name => typeof(DailyDetail).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(report);
