@@ -38,7 +38,7 @@ namespace MySchedular
 		public LoadingViewModel(IWindowManager windowManager)
 		{
 			// Stored globally so Continue can open the main window later.
-			AppContext.Instance.windowManager = (IWindowManager) windowManager;
+			AppContext.Instance.windowManager = windowManager;
 		}
 
 		public event EventHandler finished;

@@ -78,8 +78,7 @@ namespace MySchedular.Report
             table.Borders.Visible = true;
             table.Borders.Width = 0.25;
 
-            Column column = null;
-            column = table.AddColumn(Unit.FromCentimeter(2));
+            Column column = table.AddColumn(Unit.FromCentimeter(2));
             column.Format.Alignment = ParagraphAlignment.Left;
 
             column = table.AddColumn(Unit.FromCentimeter(2.5));
